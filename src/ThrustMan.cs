@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ThrustMan : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
