@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The engine's state is global: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh scene of the host on a fresh data folder, driven through the host's commands.</summary>
+public sealed class Game : IDisposable
+{
+    public readonly string data = Path.Combine(Path.GetTempPath(), "sotc-test-" + Guid.NewGuid().ToString("N"));
+    public readonly List<string> output = new List<string>();
+    public Host host;
+
+    public Game(int seed = 1)
+    {
+        EngineLoop.output = output.Add;
+        UnityEngine.Random.InitState(seed);
+        host = new Host(data);
+    }
+
+    /// <summary>Starts the host again on the same data folder, as a second run of the program.</summary>
+    public void Restart()
+    {
+        host.Quit();
+        host = new Host(data);
+    }
+
+    public Game Do(params string[] commands)
+    {
+        foreach (string c in commands)
+        {
+            host.Execute(c);
+        }
+        return this;
+    }
+
+    public T Get<T>(string path)
+    {
+        return GameObject.Find(path).GetComponent<T>();
+    }
+
+    public string Text(string path)
+    {
+        return Get<Text>(path).text;
+    }
+
+    public LvMan Lv { get { return host.root.GetComponent<LvMan>(); } }
+    public SaveMan Save { get { return host.root.GetComponent<SaveMan>(); } }
+    public ShopMan Shop { get { return host.root.GetComponent<ShopMan>(); } }
+    public InvMan Inv { get { return host.root.GetComponent<InvMan>(); } }
+    public PlMan Ship { get { return Lv.plMan; } }
+
+    public List<string> Notes { get { return output.Where(l => l.StartsWith("Note: ")).Select(l => l.Substring(6)).ToList(); } }
+
+    public void Dispose()
+    {
+        Assert.DoesNotContain(output, l => l.StartsWith("Exception"));
+        EngineLoop.output = Console.WriteLine;
+        Directory.Delete(data, true);
+    }
+}
