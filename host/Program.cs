@@ -31,6 +31,7 @@ public class Host
     public void Wait(float seconds)
     {
         int frames = (int)Math.Round(seconds / Time.fixedDeltaTime);
+        PrintNotes();
         for (int i = 0; i < frames; i++)
         {
             EngineLoop.Step();

@@ -53,10 +53,10 @@ public class AstMan : EnemyMan
         float size = Random.Range( minSpeed, maxSpeed ) * GetComponent<Rigidbody2D>().mass;
         GetComponent<Rigidbody2D>().AddForce( direction * ( size ), ForceMode2D.Impulse );
         
-        // Squaring the impulse divided by a signed 20 always gives a positive torque, so every
-        // asteroid spins the same way whatever the sign.
+        // The torque is the impulse divided by 20, squared, and the drawn sign sets which way the
+        // asteroid spins.
         int sign = Random.Range( 0f, 1f ) < 0.5f ? -20 : 20;
-        size = ( size / sign ) * ( size / sign );
+        size = ( size / 20 ) * ( size / sign );
         GetComponent<Rigidbody2D>().AddTorque( size, ForceMode2D.Impulse );
 
         }

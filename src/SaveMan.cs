@@ -234,6 +234,7 @@ public class SaveMan : MonoBehaviour
       // Defaults used when there is no settings file. They are written at once, so the next start
       // reads the file instead.
       gameSettings.ads = true;
+      gameSettings.fastMenu = false;
       GetComponent<LvMan>().ControlScheme = 1;
       gameSettings.volume = 0.8f;
       gameSettings.musicVolume = 0.8f;

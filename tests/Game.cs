@@ -27,6 +27,8 @@ public sealed class Game : IDisposable
     public void Restart()
     {
         host.Quit();
+        Assert.DoesNotContain(output, l => l.StartsWith("Exception"));
+        output.Clear();
         host = new Host(data);
     }
 
@@ -37,6 +39,16 @@ public sealed class Game : IDisposable
             host.Execute(c);
         }
         return this;
+    }
+
+    /// <summary>Opens the in-game menu if it is closed, then the named tab (INVENTORY, SHOP, SETTINGS, LOG).</summary>
+    public Game Tab(string name)
+    {
+        if (GameObject.Find("Menu/MenuWindow") == null)
+        {
+            Do("click BtnMenu");
+        }
+        return Do("click Btn" + name);
     }
 
     public T Get<T>(string path)

@@ -128,7 +128,6 @@ namespace UnityEngine
     // A real HTTP GET; the loop waits for it where it is yielded.
     public class WWW : CustomYieldInstruction
     {
-        static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         Task<string> request;
         string failure;
 
@@ -141,6 +140,7 @@ namespace UnityEngine
         {
             try
             {
+                using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
                 using (HttpResponseMessage response = await client.GetAsync(url))
                 {
                     if (!response.IsSuccessStatusCode)
