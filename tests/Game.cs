@@ -27,7 +27,7 @@ public sealed class Game : IDisposable
     public void Restart()
     {
         host.Quit();
-        Assert.DoesNotContain(output, l => l.StartsWith("Exception"));
+        Assert.Empty(output.Where(l => l.StartsWith("Exception")));
         output.Clear();
         host = new Host(data);
     }
@@ -71,7 +71,7 @@ public sealed class Game : IDisposable
 
     public void Dispose()
     {
-        Assert.DoesNotContain(output, l => l.StartsWith("Exception"));
+        Assert.Empty(output.Where(l => l.StartsWith("Exception")));
         EngineLoop.output = Console.WriteLine;
         Directory.Delete(data, true);
     }
