@@ -27,7 +27,7 @@ public sealed class Game : IDisposable
     public void Restart()
     {
         host.Quit();
-        Assert.Empty(output.Where(l => l.StartsWith("Exception")));
+        NoExceptions();
         output.Clear();
         host = new Host(data);
     }
@@ -46,7 +46,7 @@ public sealed class Game : IDisposable
     {
         if (GameObject.Find("Menu/MenuWindow") == null)
         {
-            Do("click BtnMenu");
+            Do("click BtnMenu", "wait 0.5");
         }
         return Do("click Btn" + name);
     }
@@ -69,9 +69,14 @@ public sealed class Game : IDisposable
 
     public List<string> Notes { get { return output.Where(l => l.StartsWith("Note: ")).Select(l => l.Substring(6)).ToList(); } }
 
+    void NoExceptions()
+    {
+        Assert.True(!output.Any(l => l.StartsWith("Exception")), string.Join("\n", output.Where(l => l.StartsWith("Exception"))));
+    }
+
     public void Dispose()
     {
-        Assert.Empty(output.Where(l => l.StartsWith("Exception")));
+        NoExceptions();
         EngineLoop.output = Console.WriteLine;
         Directory.Delete(data, true);
     }

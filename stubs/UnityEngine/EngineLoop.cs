@@ -241,19 +241,8 @@ namespace UnityEngine
             }
         }
 
-        static void Message(string message)
-        {
-            foreach (Component c in Live().ToArray())
-            {
-                if (!c.destroyed && c.onEnableCalled)
-                {
-                    Send(c, message);
-                }
-            }
-        }
-
-        /// <summary>One frame: Start, FixedUpdate, physics, Update, coroutines, invokes, animators, LateUpdate, destroys.</summary>
-        public static void Step()
+        // Start runs once before a script's first update.
+        static void RunStarts()
         {
             foreach (Component c in Live().ToArray())
             {
@@ -263,10 +252,28 @@ namespace UnityEngine
                     Send(c, "Start");
                 }
             }
+        }
+
+        static void Message(string message)
+        {
+            foreach (Component c in Live().ToArray())
+            {
+                if (!c.destroyed && c.onEnableCalled && (!(c is MonoBehaviour mb) || mb.started))
+                {
+                    Send(c, message);
+                }
+            }
+        }
+
+        /// <summary>One frame: Start, FixedUpdate, physics, Update, coroutines, invokes, animators, LateUpdate, destroys.</summary>
+        public static void Step()
+        {
+            RunStarts();
             Time.deltaTime = Time.fixedDeltaTime;
             Message("FixedUpdate");
             Physics2D.Step(Time.fixedDeltaTime);
             RunCoroutines(true);
+            RunStarts();
             Message("Update");
             RunCoroutines(false);
             foreach (Invocation inv in invokes.ToArray())
