@@ -300,9 +300,9 @@ public static class Scene
         log.icnStop = Ui("IconStop", logBtn.transform);
         qm.gps = targeted;
         qm.EndGameHolder = endHolder;
-        Button endBtn = Btn(endHolder.transform, "BtnEndGame", "[GLITCH ON BOARD]", () => qm.EndGame());
-        qm.endBtnImg = endBtn.gameObject;
-        qm.endBtnTxt = endBtn.transform.Find("Text").GetComponent<Text>();
+        qm.endBtnTxt = Label(endHolder.transform, "Text", "[GLITCH ON BOARD]");
+        qm.endBtnImg = Btn(endHolder.transform, "BtnEndGame", "DEPLOY", () => qm.EndGame()).gameObject;
+        qm.endBtnImg.SetActive(false);
 
         // The intro menu.
         GameObject intro = Ui("IntroMenu", top);
