@@ -7,17 +7,10 @@ using Xunit;
 
 public class DeathTests
 {
-    static Game Started()
-    {
-        var g = new Game();
-        g.Do("click BtnStart", "wait 1");
-        return g;
-    }
-
     [Fact]
     public void DeathHalvesCreditsClearsTheSessionAndRespawnsAtTheLastCoreAfterSevenSeconds()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         g.Save.Credits = 301;
         g.Save.current.lastCore = 1;
         g.Inv.loots[2].held = 3;
@@ -46,7 +39,7 @@ public class DeathTests
     [Fact]
     public void WithAdsOnEveryTwoOrThreeDeathsShowAnAd()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         for (int i = 0; i < 3; i++)
         {
             g.Ship.Energy = 0;
@@ -66,7 +59,7 @@ public class DeathTests
     [Fact]
     public void SelfDestructAsksOnceThenKillsOnTheSecondPress()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         g.Tab("SETTINGS").Do("click BtnSelfDestruct");
         Assert.Contains("[CLICK AGAIN TO CONFIRM SELF-DESTRUCT]", g.Notes);
         Assert.Equal(new Color(1f, .64f, 0, 1), g.Lv.selfDestructImg.color);
@@ -82,7 +75,7 @@ public class DeathTests
     [Fact]
     public void PastTheDistanceLimitsComeTheWarningThenDeathAndTheEscapeAchievement()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         g.Ship.transform.position = new Vector3(0, 2250, 0);
         g.Ship.Hull = g.Ship.MaxHull;
         g.Do("wait 5");

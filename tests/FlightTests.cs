@@ -5,23 +5,16 @@ using Xunit;
 
 public class FlightTests
 {
-    static Game Started()
-    {
-        var g = new Game();
-        g.Do("click BtnStart", "wait 1");
-        return g;
-    }
-
     static Game Keyboard()
     {
-        Game g = Started();
+        Game g = Game.Started();
         return g.Tab("SETTINGS").Do("click BtnControlScheme", "click BtnControlScheme");
     }
 
     [Fact]
     public void ControlSchemeButtonCyclesTheSchemesAndHidesFireForKeyboard()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         var fire = g.Get<CanvasGroup>("MenuConst/BtnFire");
         string[] names = { "Touchpad", "Keyboard", "Touchstick" };
         string[] objects = { "Touchpad", "Keyboard", "Touchstick" };
@@ -63,7 +56,7 @@ public class FlightTests
     [Fact]
     public void TouchstickDragSteersAndThrustsWithinItsRangeAndReleaseRecentres()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         var stick = GameObject.Find("Touchstick/Stick").transform;
         var body = g.Ship.GetComponent<Rigidbody2D>();
         g.Do("drag Touchstick/Stick 400 400");
@@ -82,7 +75,7 @@ public class FlightTests
     [Fact]
     public void TouchpadDragSteersTheShipTowardsTheStick()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         g.Tab("SETTINGS").Do("click BtnControlScheme", "click BtnMenu");
         var body = g.Ship.GetComponent<Rigidbody2D>();
         g.Do("drag Touchpad 150 300");
@@ -165,7 +158,7 @@ public class FlightTests
     [Fact]
     public void FireButtonFiresWhileHeldAndHidingItStops()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         g.Do("click BtnMenu", "wait 1", "drag BtnFire 600 100", "wait 0.3");
         Assert.Equal(2, g.Lv.fxHolder.transform.childCount);
         g.Do("up BtnFire", "wait 0.5");

@@ -23,6 +23,15 @@ public sealed class Game : IDisposable
         host = new Host(data);
     }
 
+    /// <summary>A new game started on file 1, run for a second, its hull repaired.</summary>
+    public static Game Started()
+    {
+        var g = new Game();
+        g.Do("click BtnStart", "wait 1");
+        g.Ship.Hull = g.Ship.MaxHull;
+        return g;
+    }
+
     /// <summary>Starts the host again on the same data folder, as a second run of the program.</summary>
     public void Restart()
     {

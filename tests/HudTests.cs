@@ -5,14 +5,6 @@ using Xunit;
 
 public class HudTests
 {
-    static Game Started()
-    {
-        var g = new Game();
-        g.Do("click BtnStart", "wait 1");
-        g.Ship.Hull = g.Ship.MaxHull;
-        return g;
-    }
-
     static void Place(Game g, float x, float y)
     {
         g.Ship.transform.position = new Vector3(x, y, 0);
@@ -23,7 +15,7 @@ public class HudTests
     [Fact]
     public void TheTabButtonOpensAndClosesTheMenuAndASecondPressEndsTheAnimation()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         var hud = g.Get<HudMan>("LvMan/Menu");
         g.Do("click BtnMenu", "wait 1");
         Assert.Equal("OPEN", g.Text("BtnMenu/Text"));
@@ -49,7 +41,7 @@ public class HudTests
     [Fact]
     public void TheBasePointerReadsBaseThenTheDistanceThenScrambles()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         Transform ring = GameObject.Find("GPS/Ring").transform;
         Assert.Equal("0125", g.Text("GPS/Text"));
         Assert.Equal(-1, ring.up.y, 3);
@@ -67,7 +59,7 @@ public class HudTests
     [Fact]
     public void TheClosestAndQuestPointersTakeTheirCoresColours()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         g.Ship.transform.position = new Vector3(250, 350, 0);
         g.Do("wait 5");
         Assert.Equal(Scene.CoreColours[1], g.Get<Image>("GPSClosest/Ring/Point").color);
@@ -101,7 +93,7 @@ public class HudTests
     [Fact]
     public void MusicTracksWrapStopStartPauseWithTheSessionAndGoQuietForALog()
     {
-        using Game g = Started();
+        using Game g = Game.Started();
         var mp = g.Get<MusicPlayer>("LvMan/Music");
         Assert.True(mp.audS.isPlaying);
         g.Tab("SETTINGS").Do("click BtnPrevTrack");
