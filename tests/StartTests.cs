@@ -15,6 +15,7 @@ public class StartTests
         Assert.Equal(100, g.Save.Credits);
         Assert.True(File.Exists(Path.Combine(g.data, "savedGame1.gd")));
         Assert.True(GameObject.Find("LvMan/HUD") != null);
+        Assert.Equal(new Vector3(0, 25, 0), GameObject.Find("LvMan/player").transform.position);
         Assert.False(g.host.root.transform.Find("IntroMenu").gameObject.activeSelf);
     }
 }
