@@ -50,11 +50,6 @@ public class Host
         }
     }
 
-    static string PathOf(Transform t)
-    {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-    }
-
     static bool Interactable(Transform t)
     {
         for (; t != null; t = t.parent)
@@ -173,16 +168,19 @@ public class Host
     /// <summary>Prints every active Text and Button with its path: what the screen shows.</summary>
     public void Show()
     {
-        Show(root.transform);
+        foreach (Transform child in root.transform)
+        {
+            Show(child, child.name);
+        }
     }
 
-    void Show(Transform t)
+    // Paths are shown below the root.
+    void Show(Transform t, string path)
     {
         if (!t.gameObject.activeInHierarchy)
         {
             return;
         }
-        string path = PathOf(t).Substring(root.name.Length + 1 > PathOf(t).Length ? 0 : root.name.Length + 1);
         string hidden = t.GetComponent<CanvasGroup>() != null && t.GetComponent<CanvasGroup>().alpha == 0 ? " (hidden)" : "";
         Button b = t.GetComponent<Button>();
         Text label = t.GetComponent<Text>();
@@ -197,7 +195,7 @@ public class Host
         }
         foreach (Transform child in t)
         {
-            Show(child);
+            Show(child, path + "/" + child.name);
         }
     }
 

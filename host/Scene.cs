@@ -66,23 +66,12 @@ public static class Scene
         return new AudioClip(name, length);
     }
 
-    static T At<T>(GameObject go, float x, float y) where T : Component
-    {
-        go.transform.localPosition = new Vector3(x, y, 0);
-        return go.GetComponent<T>();
-    }
-
     static CircleCollider2D Circle(GameObject go, float radius, bool trigger)
     {
         var c = go.AddComponent<CircleCollider2D>();
         c.radius = radius;
         c.isTrigger = trigger;
         return c;
-    }
-
-    static AnimationClip Anim(string name, float length)
-    {
-        return new AnimationClip { name = name, length = length };
     }
 
     static GameObject Display(Transform parent, string name, bool track, UnityAction<float> onSlide)
@@ -398,7 +387,7 @@ public static class Scene
             Circle(Make("Zone", core.transform, typeof(BoundaryBase)), 60, true);
             if (i == 0)
             {
-                core.AddComponent<Animator>().clips = new List<AnimationClip> { Anim("explodeCore", 3) };
+                core.AddComponent<Animator>().clips = new List<AnimationClip> { new AnimationClip { name = "explodeCore", length = 3 } };
             }
         }
 
@@ -460,7 +449,7 @@ public static class Scene
             ship.tag = "Player";
             ship.layer = PlayerLayer;
             Circle(ship, 1.5f, false);
-            ship.GetComponent<Animator>().clips = new List<AnimationClip> { Anim("explodeShip", 1.5f) };
+            ship.GetComponent<Animator>().clips = new List<AnimationClip> { new AnimationClip { name = "explodeShip", length = 1.5f } };
             AudioSource thruster = ship.GetComponent<AudioSource>();
             thruster.clip = Clip("thruster", 2);
             thruster.loop = true;
@@ -478,11 +467,11 @@ public static class Scene
             pl.teleEffect = teleEffect;
             pl.teleSound = Clip("teleport", 3);
             Transform guns = Make("GunPoints", ship.transform).transform;
-            At<Transform>(Make("Gun0", guns), -0.6f, 1.6f);
-            At<Transform>(Make("Gun1", guns), 0.6f, 1.6f);
+            Make("Gun0", guns).transform.localPosition = new Vector3(-0.6f, 1.6f, 0);
+            Make("Gun1", guns).transform.localPosition = new Vector3(0.6f, 1.6f, 0);
             Transform thrust = Make("ThrustPoints", ship.transform).transform;
-            At<Transform>(Make("Thrust0", thrust), -0.5f, -1.4f);
-            At<Transform>(Make("Thrust1", thrust), 0.5f, -1.4f);
+            Make("Thrust0", thrust).transform.localPosition = new Vector3(-0.5f, -1.4f, 0);
+            Make("Thrust1", thrust).transform.localPosition = new Vector3(0.5f, -1.4f, 0);
             GameObject mag = Make("LootMag", ship.transform, typeof(LootMag));
             mag.layer = PlayerLayer;
             Circle(mag, 3, true);

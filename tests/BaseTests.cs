@@ -8,14 +8,10 @@ public class BaseTests
     // A started game past the first quest, docked at core 0.
     static Game Docked(int credits = 10000)
     {
-        var g = new Game();
-        g.Do("click BtnStart", "wait 1");
+        Game g = Game.Started();
         g.Save.current.currentQuestNum = 2;
         g.Save.Credits = credits;
-        g.Ship.Hull = g.Ship.MaxHull;
-        g.Ship.transform.position = new Vector3(0, 5, 0);
-        g.Do("wait 1");
-        return g;
+        return g.Place(0, 5).Do("wait 0.9");
     }
 
     static bool Active(string path)

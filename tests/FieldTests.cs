@@ -9,13 +9,7 @@ public class FieldTests
     // A started game with the ship parked out in the field, away from every base zone.
     static Game InField(int seed = 1)
     {
-        var g = new Game(seed);
-        g.Do("click BtnStart", "wait 1");
-        g.Save.current.currentQuestNum = 1;
-        g.Ship.transform.position = new Vector3(0, 200, 0);
-        g.Ship.Hull = g.Ship.MaxHull;
-        g.Do("wait 0.1");
-        return g;
+        return Game.Started(seed).Place(0, 200);
     }
 
     static AstMan Rock(Game g, Vector2 at, float area, float spawnDist)

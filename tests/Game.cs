@@ -24,12 +24,20 @@ public sealed class Game : IDisposable
     }
 
     /// <summary>A new game started on file 1, run for a second, its hull repaired.</summary>
-    public static Game Started()
+    public static Game Started(int seed = 1)
     {
-        var g = new Game();
+        var g = new Game(seed);
         g.Do("click BtnStart", "wait 1");
         g.Ship.Hull = g.Ship.MaxHull;
         return g;
+    }
+
+    /// <summary>Puts the ship at rest at a point of the world and runs a few frames.</summary>
+    public Game Place(float x, float y)
+    {
+        Ship.transform.position = new Vector3(x, y, 0);
+        Ship.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        return Do("wait 0.1");
     }
 
     /// <summary>Starts the host again on the same data folder, as a second run of the program.</summary>

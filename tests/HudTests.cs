@@ -5,13 +5,6 @@ using Xunit;
 
 public class HudTests
 {
-    static void Place(Game g, float x, float y)
-    {
-        g.Ship.transform.position = new Vector3(x, y, 0);
-        g.Ship.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-        g.Do("wait 0.1");
-    }
-
     [Fact]
     public void TheTabButtonOpensAndClosesTheMenuAndASecondPressEndsTheAnimation()
     {
@@ -45,12 +38,12 @@ public class HudTests
         Transform ring = GameObject.Find("GPS/Ring").transform;
         Assert.Equal("0125", g.Text("GPS/Text"));
         Assert.Equal(-1, ring.up.y, 3);
-        Place(g, 10, 5);
+        g.Place(10, 5);
         Assert.Equal("BASE", g.Text("GPS/Text"));
-        Place(g, -300, 0);
+        g.Place(-300, 0);
         Assert.Equal("1500", g.Text("GPS/Text"));
         Assert.Equal(1, ring.up.x, 3);
-        Place(g, 0, -2100);
+        g.Place(0, -2100);
         string first = g.Text("GPS/Text");
         g.Do("wait 0.1");
         Assert.True(int.Parse(first) < 9999 && first != g.Text("GPS/Text"));

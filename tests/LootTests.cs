@@ -9,12 +9,7 @@ public class LootTests
 {
     static Game At(float y, int seed = 1)
     {
-        var g = new Game(seed);
-        g.Do("click BtnStart", "wait 1");
-        g.Ship.transform.position = new Vector3(0, y, 0);
-        g.Ship.Hull = g.Ship.MaxHull;
-        g.Do("wait 0.1");
-        return g;
+        return Game.Started(seed).Place(0, y);
     }
 
     static List<LootMan> Loot()

@@ -5,17 +5,11 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult
-    {
-        Ok
-    }
-
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             EngineLoop.Print("Analytics: " + customEventName + " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value)));
-            return AnalyticsResult.Ok;
         }
     }
 }

@@ -42,11 +42,6 @@ namespace UnityEngine
             return !IsNull(o);
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object o)
         {
             if (!IsNull(o))
@@ -492,7 +487,6 @@ namespace UnityEngine
         internal object wait;
         internal int waitFrame;
         internal float waitUntil;
-        internal bool done;
     }
 
     public class MonoBehaviour : Behaviour

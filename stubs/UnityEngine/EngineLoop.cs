@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static List<Invocation> invokes = new List<Invocation>();
         static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-        public static int frame;
+        internal static int frame;
 
         /// <summary>Every printed line (notes are the host's; logs, prints of the stand-ins) goes here.</summary>
         public static Action<string> output = Console.WriteLine;
@@ -184,7 +184,6 @@ namespace UnityEngine
                 }
                 return;
             }
-            co.done = true;
             coroutines.Remove(co);
         }
 
@@ -201,14 +200,6 @@ namespace UnityEngine
             if (co.wait is WaitForSeconds)
             {
                 return Time.time >= co.waitUntil;
-            }
-            if (co.wait is CustomYieldInstruction custom)
-            {
-                return !custom.keepWaiting;
-            }
-            if (co.wait is Coroutine inner)
-            {
-                return inner.done;
             }
             return frame > co.waitFrame;
         }
@@ -269,7 +260,6 @@ namespace UnityEngine
         public static void Step()
         {
             RunStarts();
-            Time.deltaTime = Time.fixedDeltaTime;
             Message("FixedUpdate");
             Physics2D.Step(Time.fixedDeltaTime);
             RunCoroutines(true);
@@ -306,15 +296,6 @@ namespace UnityEngine
             DestroyQueued();
             frame++;
             Time.time = (float)Math.Round(frame * (double)Time.fixedDeltaTime, 4);
-        }
-
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds / Time.fixedDeltaTime);
-            for (int i = 0; i < frames; i++)
-            {
-                Step();
-            }
         }
 
         static void DestroyQueued()

@@ -75,11 +75,6 @@ namespace UnityEngine
             }
             return current + d / m * maxDistanceDelta;
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F1}, {1:F1})", x, y);
-        }
     }
 
     public struct Vector3
@@ -146,11 +141,6 @@ namespace UnityEngine
         public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
         {
             return v.magnitude > maxLength ? v.normalized * maxLength : v;
-        }
-
-        public override string ToString()
-        {
-            return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
         }
     }
 
@@ -246,11 +236,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Rect

@@ -13,12 +13,21 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; } = 0.02f;
-        public static float fixedDeltaTime { get; internal set; } = 0.02f;
+
+        // Every frame is one fixed step.
+        public static float fixedDeltaTime
+        {
+            get { return 0.02f; }
+        }
+
+        public static float deltaTime
+        {
+            get { return fixedDeltaTime; }
+        }
 
         public static float smoothDeltaTime
         {
-            get { return deltaTime; }
+            get { return fixedDeltaTime; }
         }
     }
 
@@ -88,7 +97,6 @@ namespace UnityEngine
     {
         OSXPlayer = 1,
         IPhonePlayer = 8,
-        Android = 11,
         LinuxPlayer = 13
     }
 
@@ -125,7 +133,7 @@ namespace UnityEngine
         }
     }
 
-    // A real HTTP GET; the loop waits for it where it is yielded.
+    // A real HTTP GET; yielded, it is run as a nested routine that waits for the answer.
     public class WWW : CustomYieldInstruction
     {
         Task<string> request;

@@ -48,11 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddForce(Vector2 f)
-        {
-            AddForce(f, ForceMode2D.Force);
-        }
-
         public void AddForce(Vector2 f, ForceMode2D mode)
         {
             if (mode == ForceMode2D.Impulse)
