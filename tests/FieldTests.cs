@@ -51,7 +51,6 @@ public class FieldTests
 
         g.Ship.transform.position = new Vector3(0, 25, 0);
         g.Do("wait 0.1");
-        int count = seen.Count;
         g.Do("wait 20");
         Assert.DoesNotContain(Rocks(), r => !seen.Contains(r));
     }
@@ -88,7 +87,7 @@ public class FieldTests
         g.Do("key Fire1 1", "wait 0.2");
         Assert.InRange(rock.Health, start - 6, start - 4);
         Assert.True(rock.GetComponent<Rigidbody2D>().velocity.y > 0);
-        while (rock != null && rock.Health > start * 0.2f)
+        for (int frame = 0; frame < 3000 && rock != null && rock.Health > start * 0.2f; frame++)
         {
             rock.transform.position = new Vector3(0, 215, 0);
             rock.GetComponent<Rigidbody2D>().velocity = Vector2.zero;

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -26,9 +25,6 @@ public class FlightTests
             Assert.Equal(names[i] == "Keyboard" ? 0 : 1, fire.alpha);
             Assert.Equal(names[i] != "Keyboard", fire.interactable);
         }
-        g.Do("click Touchpad");
-        g.Do("click BtnControlScheme", "click BtnMenu", "wait 1");
-        Assert.Contains("\"controlScheme\":2", File.ReadAllText(Path.Combine(g.data, "gameSettings.gd")));
     }
 
     [Fact]

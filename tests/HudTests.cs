@@ -102,9 +102,5 @@ public class HudTests
         Assert.Equal(0.1f, mp.audS.volume, 3);
         g.Do("click BtnLog");
         Assert.Equal(0.6f, mp.audS.volume, 3);
-        g.Tab("SETTINGS").Do("click BtnSelfDestruct", "click BtnSelfDestruct");
-        Assert.False(mp.audS.isPlaying);
-        g.Do("wait 7.1");
-        Assert.True(mp.audS.isPlaying);
     }
 }

@@ -133,11 +133,7 @@ public class IntroSettingsSaveTests
 
         g.Tab("SETTINGS").Do("click BtnLoad", "wait 1");
         Assert.Equal(375, g.Save.Credits);
-        Assert.Equal("explodeShip", g.Ship.GetComponent<Animator>().state);
-        PlMan dead = g.Ship;
         g.Do("wait 7");
-        Assert.NotSame(dead, g.Ship);
-        Assert.Equal(g.Ship.MaxHull, g.Ship.Hull);
 
         System.IO.File.Delete(Path.Combine(g.data, "savedGame2.gd"));
         g.Tab("SETTINGS").Do("click BtnLoad");

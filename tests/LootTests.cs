@@ -75,7 +75,7 @@ public class LootTests
         var point = new GameObject("Point");
         point.transform.SetParent(GameObject.Find("LvMan/Asteroids").transform);
         point.transform.position = new Vector3(300, 2000, 0);
-        while (!Loot().Any(l => l.index == 11) || !Loot().Any(l => l.index != 11))
+        for (int tries = 0; tries < 200 && (!Loot().Any(l => l.index == 11) || !Loot().Any(l => l.index != 11)); tries++)
         {
             g.Inv.SpawnLoot(point, 3);
         }

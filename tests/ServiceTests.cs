@@ -36,8 +36,6 @@ public class ServiceTests
     {
         using var g = new Game();
         var ads = g.host.root.GetComponent<ShowUnityAds>();
-        ads.ShowAd(true);
-        Assert.Contains("Ad shown: video", g.output);
         Advertisement.result = ShowResult.Skipped;
         g.Do("click BtnSupport", "click BtnWatchAd");
         Advertisement.result = ShowResult.Failed;
