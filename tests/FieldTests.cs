@@ -12,7 +12,7 @@ public class FieldTests
         return Game.Started(seed).Place(0, 200);
     }
 
-    static AstMan Rock(Game g, Vector2 at, float area, float spawnDist)
+    static AstMan Rock(Vector2 at, float area, float spawnDist)
     {
         var spawn = GameObject.Find("LvMan/Asteroids").GetComponent<AstSpawn>();
         int before = spawn.transform.childCount;
@@ -59,7 +59,7 @@ public class FieldTests
     public void AnAsteroidEnteringABaseZoneIsRemovedWithoutLootAndTheBoundaryDestroysWhatLeaves()
     {
         using Game g = InField();
-        AstMan rock = Rock(g, new Vector2(0, 70), 9, 1000);
+        AstMan rock = Rock(new Vector2(0, 70), 9, 1000);
         int credits = g.Save.Credits;
         rock.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -10);
         g.Do("wait 1");
@@ -67,7 +67,7 @@ public class FieldTests
         Assert.Equal(credits, g.Save.Credits);
         Assert.Empty(GameObject.Find("LvMan/Asteroids").GetComponentsInChildren<LootMan>());
 
-        AstMan far = Rock(g, new Vector2(2995, 0), 9, 1000);
+        AstMan far = Rock(new Vector2(2995, 0), 9, 1000);
         far.GetComponent<Rigidbody2D>().velocity = new Vector2(50, 0);
         g.Do("wait 0.5");
         Assert.True(far == null);
@@ -78,7 +78,7 @@ public class FieldTests
     {
         using Game g = InField(3);
         g.Tab("SETTINGS").Do("click BtnControlScheme", "click BtnControlScheme", "click BtnMenu", "wait 1");
-        AstMan rock = Rock(g, new Vector2(0, 215), 36, 400);
+        AstMan rock = Rock(new Vector2(0, 215), 36, 400);
         float mass = rock.GetComponent<Rigidbody2D>().mass;
         Assert.True(mass >= 30);
         float start = rock.startHealth;
@@ -108,7 +108,7 @@ public class FieldTests
     public void RammingAnAsteroidFasterThanEightHurtsBothThenBriefImmunity()
     {
         using Game g = InField();
-        AstMan rock = Rock(g, new Vector2(0, 210), 16, 0);
+        AstMan rock = Rock(new Vector2(0, 210), 16, 0);
         float start = rock.startHealth;
         g.Ship.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 20);
         g.Do("wait 0.5");
@@ -119,7 +119,7 @@ public class FieldTests
         float fill = GameObject.Find("Hull/Mask/Fill").GetComponent<RectTransform>().offsetMax.y;
         Assert.Equal(-(200 * (1 - g.Ship.Hull / g.Ship.MaxHull)), fill, 2);
 
-        AstMan slow = Rock(g, (Vector2)g.Ship.transform.position + new Vector2(6, 0), 16, 0);
+        AstMan slow = Rock((Vector2)g.Ship.transform.position + new Vector2(6, 0), 16, 0);
         float hull = g.Ship.Hull;
         g.Ship.GetComponent<Rigidbody2D>().velocity = new Vector2(5, 0);
         g.Do("wait 1");

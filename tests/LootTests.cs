@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class LootTests

@@ -1,7 +1,6 @@
 // Stand-in for the game engine's UI (UnityEngine.UI, CanvasGroup), its events (UnityEngine.Events)
 // and its pointer interfaces (UnityEngine.EventSystems): holders of the values set, and events that
 // call their listeners.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
