@@ -13,7 +13,6 @@ using UnityEngine.UI;
 public static class Scene
 {
     public const int AsteroidLayer = 8;
-    public const int QuestLayer = 9;
     public const int BoltLayer = 10;
     public const int PlayerLayer = 11;
     public const int LootLayer = 14;
@@ -115,11 +114,6 @@ public static class Scene
         ShopMan shop = root.GetComponent<ShopMan>();
         InvMan inv = root.GetComponent<InvMan>();
         WeaponMan wep = root.GetComponent<WeaponMan>();
-
-        foreach (int layer in Enumerable.Range(0, 32).Where(l => l != PlayerLayer))
-        {
-            Physics2D.IgnoreLayerCollision(QuestLayer, layer);
-        }
 
         // The world around the bases.
         lv.fxHolder = Make("fxHolder", top);
@@ -395,7 +389,6 @@ public static class Scene
         var quest = new Func<Type, string, int, QuestParent>((type, message, core) =>
         {
             GameObject q = Make(type.Name, questHolder.transform, type);
-            q.layer = QuestLayer;
             q.transform.position = CorePositions[core];
             QuestParent p = (QuestParent)q.GetComponent(type);
             p.mes = message;

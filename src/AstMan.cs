@@ -15,7 +15,7 @@ public class AstMan : EnemyMan
 
             // The asteroid breaks once health falls to a fifth of its starting value, not at zero,
             // so the base class death path is never reached here.
-            if ( health <= startHealth * 0.2f )
+            if ( !dead && health <= startHealth * 0.2f )
                 {
                 // Payout grows with mass and the square root of spawn distance; mass 40 at
                 // distance 6400 pays 40 * 80 / 80 = 40 credits.

@@ -8,6 +8,7 @@ public class EnemyMan : MonoBehaviour
     {
     public float startHealth;
     protected float health;
+    protected bool dead;
     public GameObject explosion;
 
     protected AstSpawn spawner
@@ -45,6 +46,11 @@ public class EnemyMan : MonoBehaviour
 
     public virtual void DestroySelf( bool drop )
         {
+        // The object goes only at the end of the frame, so a second call in the same frame, from
+        // another hit or the boundary, does nothing.
+        if ( dead )
+            {  return;  }
+        dead = true;
         GameObject obExplosion = (GameObject) Instantiate( explosion, transform.position, Quaternion.identity, GetComponentInParent<LvMan>().fxHolder.transform );
         // Mass 60 gives effect scale 1.3; the volume reaches full at mass 80.
         float size = ( gameObject.GetComponent<Rigidbody2D>().mass / 60 ) + 0.3f;

@@ -36,7 +36,7 @@ public class FlickerImage : MonoBehaviour
                 {
                 // The lerp starts over from the current alpha each frame while t keeps growing, so
                 // it eases in fast and lands exactly once t reaches 1.
-                t = t + Time.fixedDeltaTime;
+                t = t + Time.deltaTime;
                 cg.alpha = Mathf.Lerp( alphaNow, alphaEnd, t );
                 }
             else

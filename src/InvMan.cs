@@ -107,7 +107,7 @@ public class InvMan : MonoBehaviour {
 
             // Spawns 7 units behind the ship along its local up axis, at a random z between -3 and
             // -2.
-            GameObject dropThis = Instantiate(loots[selectedLoot].item, new Vector3(plMan.transform.position.x, plMan.transform.position.y, Random.Range(-3f,-2f)) - plMan.transform.up*7, new Quaternion(0, 0, Random.Range(0f, 360f), 0)) as GameObject;
+            GameObject dropThis = Instantiate(loots[selectedLoot].item, new Vector3(plMan.transform.position.x, plMan.transform.position.y, Random.Range(-3f,-2f)) - plMan.transform.up*7, Quaternion.Euler(0, 0, Random.Range(0f, 360f))) as GameObject;
             // Layer 0 stops LootMan.MagnetizeCrout from pulling the dropped item straight back.
             dropThis.layer = 0;
             StartCoroutine("despawnLoot", dropThis);

@@ -33,9 +33,9 @@ public class MusicPlayer : MonoBehaviour {
 	public bool Quiet{
 		set{
 			if (value) {
-				// Quiet lowers the source to half a unit below the saved volume without changing
-				// the saved value, so setting Quiet false restores the saved level.
-				audS.volume = Volume - 0.5f;
+				// Quiet lowers the source to half the saved volume without changing the saved
+				// value, so setting Quiet false restores the saved level.
+				audS.volume = Volume * 0.5f;
 			} else {
 				audS.volume = Volume;
 			}

@@ -33,6 +33,7 @@ public class PlMan : MonoBehaviour {
 	List<Transform> thrustPoints = new List<Transform>();
 
 	bool damageable;
+	bool buffered;
 	public float hull;
 	float energy;
 
@@ -134,8 +135,8 @@ public class PlMan : MonoBehaviour {
 	public float Hull {
 		get{ return hull; }
 		set {
-			// While not damageable, every write is ignored, healing and repairs included.
-			if(!damageable)
+			// While not damageable or buffered, every write is ignored, healing and repairs included.
+			if(!damageable || buffered)
 				return;
 
 			// Any drop starts a 0.3 s window in which further changes are ignored.
@@ -215,7 +216,7 @@ public class PlMan : MonoBehaviour {
 	/// </summary>
 	public void RefreshUI(){
 		// Writing each value back to itself re-clamps it to the current maximum and redraws the
-		// bars. Hull is skipped while not damageable.
+		// bars. Hull is skipped while not damageable or buffered.
 		Energy = Energy;
 		Hull = Hull;
 	}
@@ -248,9 +249,9 @@ public class PlMan : MonoBehaviour {
 	/// </summary>
 	/// <returns>The buffer.</returns>
 	IEnumerator DamageBuffer(){
-		damageable = false;
+		buffered = true;
 		yield return new WaitForSeconds (0.3f);
-		damageable = true;
+		buffered = false;
 	}
 
 	/// <summary>
@@ -495,7 +496,7 @@ public class PlMan : MonoBehaviour {
 		doingRepair = true;
 		playSound.NewSound (regenSFXStart);
 		// There is no margin here; this relies on the Hull setter clamping at MaxHull to reach the
-		// end value. While not damageable, no step applies.
+		// end value. While not damageable or buffered, no step applies.
 		while (Hull < end) {
 			Hull += (maxHull - (Hull * 0.8f)) / 100;
 			yield return null;

@@ -24,6 +24,10 @@ public class Q0 : QuestParent
 
   private void OnTriggerEnter2D(Collider2D coll)
   {
+    if (coll.tag != "Player")
+    {
+      return;
+    }
     GetComponentInParent<ShowUnityAds>().ShowAd(skipAd);
     FindObjectOfType<MusicPlayer>().CurrentTrack++;
     if (hitSound)

@@ -45,6 +45,9 @@ public class firstQuest : QuestParent
   }
   private void OnTriggerEnter2D(Collider2D coll)
   {
-    Finish();
+    if (coll.tag == "Player")
+    {
+      Finish();
+    }
   }
 }

@@ -24,7 +24,10 @@ public class DeathTests
         Assert.Null(GameObject.Find("Menu/MenuConst"));
         Assert.False(g.Get<MusicPlayer>("LvMan/Music").audS.isPlaying);
         Assert.Equal("explodeShip", dead.GetComponent<Animator>().state);
-        g.Do("wait 6.7");
+        g.Do("wait 0.3");
+        dead.Hull = 0;
+        Assert.Equal(150, g.Save.Credits);
+        g.Do("wait 6.4");
         Assert.Same(dead, g.Ship);
         g.Do("wait 0.3");
         Assert.NotSame(dead, g.Ship);

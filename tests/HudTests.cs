@@ -99,7 +99,7 @@ public class HudTests
         g.Do("click BtnStopStart", "slide TabSettings/Music/Slider 0.6");
         Assert.Equal(0.6f, mp.audS.volume, 3);
         g.Do("click BtnLOG", "click BtnLog", "click BtnLog");
-        Assert.Equal(0.1f, mp.audS.volume, 3);
+        Assert.Equal(0.3f, mp.audS.volume, 3);
         g.Do("click BtnLog");
         Assert.Equal(0.6f, mp.audS.volume, 3);
     }

@@ -62,6 +62,15 @@ public class QuestTests
     }
 
     [Fact]
+    public void ABoltFiredThroughTheQuestTargetLeavesTheQuestOpen()
+    {
+        using Game g = Game.Started();
+        g.Ship.transform.rotation = Quaternion.Euler(0, 0, 180);
+        g.Do("click BtnMenu", "wait 1", "drag BtnFire 600 100", "wait 0.5", "up BtnFire", "wait 0.5");
+        Assert.Equal(0, g.Save.current.currentQuestNum);
+    }
+
+    [Fact]
     public void TheLogButtonPlaysAndStopsTheLogWhichAlsoEndsWithItsClip()
     {
         using var g = new Game();

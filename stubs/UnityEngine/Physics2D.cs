@@ -147,27 +147,10 @@ namespace UnityEngine
     public static class Physics2D
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
-        static HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 
         internal static void Reset()
         {
             touching.Clear();
-            ignored.Clear();
-        }
-
-        /// <summary>The scene's layer collision matrix: colliders on these two layers never meet.</summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore)
-            {
-                ignored.Add((layer1, layer2));
-                ignored.Add((layer2, layer1));
-            }
-            else
-            {
-                ignored.Remove((layer1, layer2));
-                ignored.Remove((layer2, layer1));
-            }
         }
 
         internal static IEnumerable<Collider2D> CollidersOf(Rigidbody2D body)
@@ -191,7 +174,7 @@ namespace UnityEngine
                 {
                     var a = colliders[i];
                     var b = colliders[j];
-                    if ((a.body == null && b.body == null) || a.body == b.body || ignored.Contains((a.c.gameObject.layer, b.c.gameObject.layer)))
+                    if ((a.body == null && b.body == null) || a.body == b.body)
                     {
                         continue;
                     }
