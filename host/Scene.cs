@@ -12,9 +12,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scene
 {
-    public const int AsteroidLayer = 8;
-    public const int BoltLayer = 10;
-    public const int PlayerLayer = 11;
     public const int LootLayer = 14;
     public const int MineralLayer = 15;
 
@@ -440,7 +437,6 @@ public static class Scene
         {
             GameObject ship = Make("Ship" + i, null, typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource), typeof(PlMan));
             ship.tag = "Player";
-            ship.layer = PlayerLayer;
             Circle(ship, 1.5f, false);
             ship.GetComponent<Animator>().clips = new List<AnimationClip> { new AnimationClip { name = "explodeShip", length = 1.5f } };
             AudioSource thruster = ship.GetComponent<AudioSource>();
@@ -466,7 +462,6 @@ public static class Scene
             Make("Thrust0", thrust).transform.localPosition = new Vector3(-0.5f, -1.4f, 0);
             Make("Thrust1", thrust).transform.localPosition = new Vector3(0.5f, -1.4f, 0);
             GameObject mag = Make("LootMag", ship.transform, typeof(LootMag));
-            mag.layer = PlayerLayer;
             Circle(mag, 3, true);
             shop.ships.Add(ship);
             shop.hullUpgrades.Add(new ShopMan.Upgrade { name = shipNames[i], value = hulls[i], cost = hullCosts[i] });
@@ -520,7 +515,6 @@ public static class Scene
         {
             GameObject a = Make(rock, null, typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(AstMan));
             a.tag = "enemy";
-            a.layer = AsteroidLayer;
             a.GetComponent<Rigidbody2D>().useAutoMass = true;
             a.GetComponent<Rigidbody2D>().density = 1.5f;
             Circle(a, 0.5f, false);
@@ -576,7 +570,6 @@ public static class Scene
     static GameObject Bolt(string name, Type script, GameObject hit)
     {
         GameObject bolt = Make(name, null, typeof(Rigidbody2D), script);
-        bolt.layer = BoltLayer;
         Circle(bolt, 0.3f, true);
         ((BulletMan)bolt.GetComponent(script)).speed = 60;
         ((BulletMan)bolt.GetComponent(script)).explosion = hit;
