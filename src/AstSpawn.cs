@@ -54,7 +54,7 @@ public class AstSpawn : MonoBehaviour
 
     void Spawn()
         {
-        GameObject astSpawn = Instantiate( asteroidModels[ Random.Range( 0, asteroidModels.Count ) ], player.transform.position + new Vector3( 0, 0, Random.Range( 1f, 5f ) ), player.transform.rotation ) as GameObject;
+        GameObject astSpawn = Instantiate( asteroidModels[ Random.Range( 0, asteroidModels.Count ) ], player.transform.position + new Vector3( 0, 0, Random.Range( 1f, 5f ) ), player.transform.rotation );
         float rot = 0;
         // Summing four rolls bunches the angle near the player's heading; at speed 25 and above
         // the range collapses to zero, so rocks come only from straight ahead.
@@ -83,7 +83,7 @@ public class AstSpawn : MonoBehaviour
     /// </summary>
     public void Spawn( Vector3 position, Vector2 direction, float area, float overMult )  // AstMan
         {
-        GameObject astSpawn = Instantiate( asteroidModels[ Random.Range( 0, asteroidModels.Count ) ], position + new Vector3( 0, 0, Random.Range( 1f, 5f ) ), Quaternion.Euler( 0, 0, Random.Range( 0f, 360f ) ) ) as GameObject;
+        GameObject astSpawn = Instantiate( asteroidModels[ Random.Range( 0, asteroidModels.Count ) ], position + new Vector3( 0, 0, Random.Range( 1f, 5f ) ), Quaternion.Euler( 0, 0, Random.Range( 0f, 360f ) ) );
         astSpawn.GetComponent<AstMan>().Resize( area, overMult ); // AstMan
         astSpawn.GetComponent<AstMan>().Impulse( direction, 6f, 12f );
         astSpawn.name = "Asteroid " + asteroidSpawned.Count.ToString( "000" );

@@ -51,7 +51,7 @@ public class EnemyMan : MonoBehaviour
         if ( dead )
             {  return;  }
         dead = true;
-        GameObject obExplosion = (GameObject) Instantiate( explosion, transform.position, Quaternion.identity, GetComponentInParent<LvMan>().fxHolder.transform );
+        GameObject obExplosion = Instantiate( explosion, transform.position, Quaternion.identity, GetComponentInParent<LvMan>().fxHolder.transform );
         // Mass 60 gives effect scale 1.3; the volume reaches full at mass 80.
         float size = ( gameObject.GetComponent<Rigidbody2D>().mass / 60 ) + 0.3f;
         obExplosion.transform.FindChild( "Effect" ).transform.localScale = new Vector3( size, size, size );

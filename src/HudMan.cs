@@ -79,7 +79,7 @@ public class HudMan : MonoBehaviour
     public void SetOpen( int state )
         {
         // Takes an int so an animation event can call it; 0 closes and anything else opens.
-        Open = state == 0 ? false : true;
+        Open = state != 0;
         }
 
     void Start()

@@ -107,7 +107,7 @@ public class InvMan : MonoBehaviour {
 
             // Spawns 7 units behind the ship along its local up axis, at a random z between -3 and
             // -2.
-            GameObject dropThis = Instantiate(loots[selectedLoot].item, new Vector3(plMan.transform.position.x, plMan.transform.position.y, Random.Range(-3f,-2f)) - plMan.transform.up*7, Quaternion.Euler(0, 0, Random.Range(0f, 360f))) as GameObject;
+            GameObject dropThis = Instantiate(loots[selectedLoot].item, new Vector3(plMan.transform.position.x, plMan.transform.position.y, Random.Range(-3f,-2f)) - plMan.transform.up*7, Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
             // Layer 0 stops LootMan.MagnetizeCrout from pulling the dropped item straight back.
             dropThis.layer = 0;
             StartCoroutine("despawnLoot", dropThis);
@@ -279,7 +279,7 @@ public class InvMan : MonoBehaviour {
 
     void SpawnActualLoot(Loot chosenLoot, Transform spawnPoint)
     {
-        GameObject startLoot = Instantiate(chosenLoot.item, new Vector3(spawnPoint.position.x, spawnPoint.position.y, Random.Range(-3f, -2f)), spawnPoint.rotation) as GameObject;
+        GameObject startLoot = Instantiate(chosenLoot.item, new Vector3(spawnPoint.position.x, spawnPoint.position.y, Random.Range(-3f, -2f)), spawnPoint.rotation);
 
         // Parents the loot to the spawn point's parent, so it is not attached to the spawn point
         // itself.

@@ -269,7 +269,7 @@ public class LvMan : MonoBehaviour {
         hud.SetActive(true);
         menu.SetActive(true);
 
-        GameObject go = Instantiate(shopMan.ships[saveMan.current.hullLv], coreTrans(), Quaternion.identity, transform) as GameObject;
+        GameObject go = Instantiate(shopMan.ships[saveMan.current.hullLv], coreTrans(), Quaternion.identity, transform);
         go.name = "player";
         plMan = go.GetComponent<PlMan>();
 

@@ -17,7 +17,7 @@ public class ObjectFactory : MonoBehaviour {
 
 	public static void NewNote(string t) {
 		// Needs ObjectFactory.instance to be set by Awake before any note is made.
-		GameObject nObject = Instantiate (instance.noteObject) as GameObject;
+		GameObject nObject = Instantiate (instance.noteObject);
 		t = t.ToUpper ();
 		t = "[" + t + "]";
 		nObject.GetComponent<UnityEngine.UI.Text> ().text = t;

@@ -516,7 +516,7 @@ public class PlMan : MonoBehaviour {
 				// The enemy's mass sets the volume, capped at 1 from 1500 upward; the effect size
 				// is the same value held between 0.2 and 1, then scaled by 1.4.
 				float relVel = Mathf.Clamp01 (coll.gameObject.GetComponent<Rigidbody2D> ().mass / 1500);
-				GameObject col = (GameObject) Instantiate (hitExplosionPrefab, coll.contacts [0].point, Quaternion.identity, lvMan.fxHolder.transform);
+				GameObject col = Instantiate (hitExplosionPrefab, coll.contacts [0].point, Quaternion.identity, lvMan.fxHolder.transform);
 				float scaler = (Mathf.Clamp (relVel, 0.2f, 1)) * 1.4f;
 				col.transform.FindChild ("Effect").transform.localScale = new Vector3 (scaler, scaler, scaler);
 				col.GetComponent<AudioSource> ().volume = relVel;
@@ -600,7 +600,7 @@ public class PlMan : MonoBehaviour {
 	IEnumerator TeleCorout(){
 		damageable = false;
 		playSound.NewSound (teleSound);
-		GameObject tEffect = (GameObject)Instantiate (teleEffect, gameObject.transform.position, gameObject.transform.rotation, lvMan.fxHolder.transform);
+		GameObject tEffect = Instantiate (teleEffect, gameObject.transform.position, gameObject.transform.rotation, lvMan.fxHolder.transform);
 		tEffect.transform.parent = gameObject.transform;
 		yield return new WaitForSeconds (3.55f);
 		Fade ();

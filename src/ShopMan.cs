@@ -140,7 +140,7 @@ public class ShopMan : MonoBehaviour {
     {
         // The max-level test comes first so [HullLv + 1] is never read at the top level, and &&
         // skips payment there. If AttemptPay fails, nothing changes.
-        if ((float)(this.hullUpgrades.Count - 1) > (float)this.HullLv && this.saveMan.AttemptPay(this.hullUpgrades[this.HullLv + 1].cost))
+        if (this.hullUpgrades.Count - 1 > this.HullLv && this.saveMan.AttemptPay(this.hullUpgrades[this.HullLv + 1].cost))
         {
             this.HullLv++;
             this.GetComponent<LvMan>().RefreshGame();
@@ -149,7 +149,7 @@ public class ShopMan : MonoBehaviour {
 
     public void UpgradeEnergy()
     {
-        if ((float)(this.energyUpgrades.Count - 1) > (float)this.EnergyLv && this.saveMan.AttemptPay(this.energyUpgrades[this.EnergyLv + 1].cost))
+        if (this.energyUpgrades.Count - 1 > this.EnergyLv && this.saveMan.AttemptPay(this.energyUpgrades[this.EnergyLv + 1].cost))
         {
             this.EnergyLv++;
             // These run after EnergyLv is raised, so they see the new level.
@@ -160,7 +160,7 @@ public class ShopMan : MonoBehaviour {
 
     public void UpgradeCargo()
     {
-        if ((float)(this.cargoUpgrades.Count - 1) > (float)this.CargoLv && this.saveMan.AttemptPay(this.cargoUpgrades[this.CargoLv + 1].cost))
+        if (this.cargoUpgrades.Count - 1 > this.CargoLv && this.saveMan.AttemptPay(this.cargoUpgrades[this.CargoLv + 1].cost))
         {
             this.CargoLv++;
             this.plMan.RefreshLootMagSize(this.CargoLv);
@@ -169,7 +169,7 @@ public class ShopMan : MonoBehaviour {
 
     public void UpgradeWep()
     {
-        if ((float)(this.wepUpgrades.Count - 1) > (float)this.WepLv && this.saveMan.AttemptPay(this.wepUpgrades[this.WepLv + 1].cost))
+        if (this.wepUpgrades.Count - 1 > this.WepLv && this.saveMan.AttemptPay(this.wepUpgrades[this.WepLv + 1].cost))
         {
             this.WepLv++;
         }
@@ -252,7 +252,7 @@ public class ShopMan : MonoBehaviour {
         {
             this.saveMan.current.itemRepair = value;
             // The item button is hidden at zero or below and shows a count such as "x3" otherwise.
-            this.itemRepairText.transform.parent.gameObject.SetActive(this.saveMan.current.itemRepair <= 0 ? false : true);
+            this.itemRepairText.transform.parent.gameObject.SetActive(this.saveMan.current.itemRepair > 0);
             this.itemRepairText.text = "x" + this.saveMan.current.itemRepair;
         }
     }
@@ -276,7 +276,7 @@ public class ShopMan : MonoBehaviour {
         set
         {
             this.saveMan.current.itemRecharge = value;
-            this.itemRechargeText.transform.parent.gameObject.SetActive(this.saveMan.current.itemRecharge <= 0 ? false : true);
+            this.itemRechargeText.transform.parent.gameObject.SetActive(this.saveMan.current.itemRecharge > 0);
             this.itemRechargeText.text = "x" + this.saveMan.current.itemRecharge;
         }
     }
@@ -300,7 +300,7 @@ public class ShopMan : MonoBehaviour {
         set
         {
             this.saveMan.current.itemTele = value;
-            this.itemTeleText.transform.parent.gameObject.SetActive(this.saveMan.current.itemTele <= 0 ? false : true);
+            this.itemTeleText.transform.parent.gameObject.SetActive(this.saveMan.current.itemTele > 0);
             this.itemTeleText.text = "x" + this.saveMan.current.itemTele;
         }
     }

@@ -25,7 +25,7 @@ public class TouchstickMan : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     void Update()
     {
         float thrustAmount = 0;
-        if (this.rotating == true)
+        if (this.rotating)
         {
             Vector3 lookAt = transform.position - startPos;
             Vector3 currentDir = plMan.transform.up;
@@ -83,7 +83,7 @@ public class TouchstickMan : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         // The knob's rest position is wherever it sits when enabled.
         this.startPos = gameObject.transform.position;
         // plMan and phys are only set when LvMan already has a player, and Update relies on both.
-        if ((bool)GetComponentInParent<LvMan>().plMan)
+        if (GetComponentInParent<LvMan>().plMan)
         {
             this.plMan = GetComponentInParent<LvMan>().plMan;
             this.phys = plMan.gameObject.GetComponent<Rigidbody2D>();

@@ -31,7 +31,7 @@ public class WeaponMan : MonoBehaviour
     public void Fire(int index, Transform point)
     {
         // Spawned at the point's pose under the "fxHolder" child that Start finds.
-        GameObject gameObject = UnityEngine.Object.Instantiate(this.weapons[index].bullet, point.position, point.rotation, holder) as GameObject;
+        GameObject gameObject = UnityEngine.Object.Instantiate(this.weapons[index].bullet, point.position, point.rotation, holder);
         this.ps.NewRandom(this.weapons[index].fireSounds);
         // Destroyed objects compare equal to null in Unity, so they are pruned before adding and
         // the list keeps only live bullets.
