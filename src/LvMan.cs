@@ -101,9 +101,8 @@ public class LvMan : MonoBehaviour {
         }
         set
         {
-            int newValue = value;
             // Wraps the value so that incrementing past Touchpad returns to Keyboard.
-            newValue = newValue % 3;
+            int newValue = value % 3;
             saveMan.gameSettings.controlScheme = newValue;
             ControlTypes[0].SetActive(false);
             ControlTypes[1].SetActive(false);
@@ -175,10 +174,8 @@ public class LvMan : MonoBehaviour {
         {
             ObjectFactory.NewNote("Attempting Login...");
 
-            bool success = false;
-            Social.localUser.Authenticate((bool s) => {
+            Social.localUser.Authenticate((bool success) => {
                 // handle success or failure
-                success = s;
                 if (success)
                 {
                     ObjectFactory.NewNote("Login Successful!");
@@ -452,9 +449,8 @@ public class LvMan : MonoBehaviour {
             GetComponentInChildren<InvMan>().ClearLoot();
         }
         GetComponentInChildren<AstSpawn>().active = false;
-        GameObject m = this.menu;
-        m.GetComponentInParent<HudMan>().MenuClose();
-        m.SetActive(false);
+        this.menu.GetComponentInParent<HudMan>().MenuClose();
+        this.menu.SetActive(false);
         this.hud.SetActive(false);
     }
 

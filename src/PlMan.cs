@@ -264,9 +264,8 @@ public class PlMan : MonoBehaviour {
 			// else, so one check happens about every 2 s.
 			yield return new WaitForSeconds (1);
 			if (HullPercent < 50) {
-				WaitForSeconds w = new WaitForSeconds(1);
 				hullHolderImg.color = hullBtnImage.color = new Color (1, 0.5f, 0);
-				yield return w;
+				yield return new WaitForSeconds (1);
 				// Below 50% the bar turns orange; if it is still below 25% a second later it turns
 				// red and the low-hull alarm plays.
 				if(HullPercent<25){

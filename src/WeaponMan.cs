@@ -44,15 +44,11 @@ public class WeaponMan : MonoBehaviour
 
     public void DestroyBullets()
     {
-        using (List<GameObject>.Enumerator enumerator = this.bullets.GetEnumerator())
+        foreach (GameObject bullet in this.bullets)
         {
-            while (enumerator.MoveNext())
-            {
-                GameObject current = enumerator.Current;
-                // Destroy takes effect at the end of the frame, and the list keeps its entries
-                // until the next Fire prunes them.
-                UnityEngine.Object.Destroy(current.gameObject);
-            }
+            // Destroy takes effect at the end of the frame, and the list keeps its entries
+            // until the next Fire prunes them.
+            UnityEngine.Object.Destroy(bullet);
         }
     }
 }

@@ -27,12 +27,8 @@ public class baseMan : MonoBehaviour
 
     void Start()
     {
-        // The boundary tint uses alpha 0.2.
-        float thInTh = 0.1f;
-        thInTh += 0.1f;
-
-        // Change inside and boundary colours
-        transform.parent.parent.FindChild("BoundaryColour").gameObject.GetComponent<SpriteRenderer>().color = new Color(coreColour.r, coreColour.g, coreColour.b, thInTh);
+        // Change inside and boundary colours; the boundary tint uses alpha 0.2.
+        transform.parent.parent.FindChild("BoundaryColour").gameObject.GetComponent<SpriteRenderer>().color = new Color(coreColour.r, coreColour.g, coreColour.b, 0.2f);
         transform.parent.parent.FindChild("Shine/Main/Core").gameObject.GetComponent<SpriteRenderer>().color = coreColour;
 
         // Start neccesary components
