@@ -81,10 +81,10 @@ public class AstSpawn : MonoBehaviour
     /// Spawns a fragment at a given spot; the last argument is the parent's spawn distance, passed
     /// on so credit and health scaling carry over.
     /// </summary>
-    public void Spawn( Vector3 position, Vector2 direction, float area, float overMult )  // AstMan
+    public void Spawn( Vector3 position, Vector2 direction, float area, float spawnDist )  // AstMan
         {
         GameObject astSpawn = Instantiate( asteroidModels[ Random.Range( 0, asteroidModels.Count ) ], position + new Vector3( 0, 0, Random.Range( 1f, 5f ) ), Quaternion.Euler( 0, 0, Random.Range( 0f, 360f ) ) );
-        astSpawn.GetComponent<AstMan>().Resize( area, overMult ); // AstMan
+        astSpawn.GetComponent<AstMan>().Resize( area, spawnDist ); // AstMan
         astSpawn.GetComponent<AstMan>().Impulse( direction, 6f, 12f );
         astSpawn.name = "Asteroid " + asteroidSpawned.Count.ToString( "000" );
         astSpawn.transform.parent = gameObject.transform;

@@ -8,7 +8,7 @@ using UnityEngine;
 public class DisableInactiveParticles : MonoBehaviour
     {
     ParticleSystemRenderer pRend;
-    ParticleSystem.Particle[] pCount = new ParticleSystem.Particle[ 1 ];
+    ParticleSystem.Particle[] particleBuffer = new ParticleSystem.Particle[ 1 ];
 
     void Awake()
         {
@@ -18,7 +18,7 @@ public class DisableInactiveParticles : MonoBehaviour
 
     void LateUpdate()
         {
-        if ( GetComponent<ParticleSystem>().GetParticles( pCount ) > 0 )
+        if ( GetComponent<ParticleSystem>().GetParticles( particleBuffer ) > 0 )
             {  pRend.enabled = true;  }
         else
             {  pRend.enabled = false;  }

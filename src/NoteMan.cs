@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class NoteMan : MonoBehaviour {
 
 	float time;
-	Text sprite;
+	Text noteText;
 	float timeTrans = 0.3f;
 	float timeHold = 1;
 	
@@ -12,8 +12,8 @@ public class NoteMan : MonoBehaviour {
 		// timeHold is rescaled into fade units, so 1 second at 0.3 per unit becomes about 3.33,
 		// and time is measured on the same scale.
 		timeHold = timeHold / timeTrans;
-		sprite = GetComponent<Text> ();
-		sprite.color = new Color (1, 1, 1, 0);
+		noteText = GetComponent<Text> ();
+		noteText.color = new Color (1, 1, 1, 0);
 
 		// Only the last child is kept, so a new note clears the older notes under the same holder.
 		DestroySiblings ();
@@ -51,7 +51,7 @@ public class NoteMan : MonoBehaviour {
 				return;
 			}
 		}
-		sprite.color = new Color (1, 1, 1, op);
+		noteText.color = new Color (1, 1, 1, op);
 	}
 
 	public void DestroySelf(){

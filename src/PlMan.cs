@@ -514,11 +514,11 @@ public class PlMan : MonoBehaviour {
 				float damage = coll.relativeVelocity.magnitude * coll.gameObject.GetComponent<EnemyMan> ().startHealth / 100;
 				// The enemy's mass sets the volume, capped at 1 from 1500 upward; the effect size
 				// is the same value held between 0.2 and 1, then scaled by 1.4.
-				float relVel = Mathf.Clamp01 (coll.gameObject.GetComponent<Rigidbody2D> ().mass / 1500);
-				GameObject col = Instantiate (hitExplosionPrefab, coll.contacts [0].point, Quaternion.identity, lvMan.fxHolder.transform);
-				float scaler = (Mathf.Clamp (relVel, 0.2f, 1)) * 1.4f;
-				col.transform.FindChild ("Effect").transform.localScale = new Vector3 (scaler, scaler, scaler);
-				col.GetComponent<AudioSource> ().volume = relVel;
+				float massScale = Mathf.Clamp01 (coll.gameObject.GetComponent<Rigidbody2D> ().mass / 1500);
+				GameObject hitExplosion = Instantiate (hitExplosionPrefab, coll.contacts [0].point, Quaternion.identity, lvMan.fxHolder.transform);
+				float scaler = (Mathf.Clamp (massScale, 0.2f, 1)) * 1.4f;
+				hitExplosion.transform.FindChild ("Effect").transform.localScale = new Vector3 (scaler, scaler, scaler);
+				hitExplosion.GetComponent<AudioSource> ().volume = massScale;
 				if (coll.gameObject.tag == "enemy")
 					coll.gameObject.GetComponentInParent<EnemyMan> ().Health -= damage;
 				Hull -= damage;

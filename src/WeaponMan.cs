@@ -31,15 +31,15 @@ public class WeaponMan : MonoBehaviour
     public void Fire(int index, Transform point)
     {
         // Spawned at the point's pose under the "fxHolder" child that Start finds.
-        GameObject gameObject = UnityEngine.Object.Instantiate(this.weapons[index].bullet, point.position, point.rotation, holder);
+        GameObject bullet = UnityEngine.Object.Instantiate(this.weapons[index].bullet, point.position, point.rotation, holder);
         this.ps.NewRandom(this.weapons[index].fireSounds);
         // Destroyed objects compare equal to null in Unity, so they are pruned before adding and
         // the list keeps only live bullets.
         this.bullets.RemoveAll((GameObject item) => item == null);
-        this.bullets.Add(gameObject);
+        this.bullets.Add(bullet);
         // A four-digit suffix follows the count after pruning, for example "Laser0003", so names
         // can repeat.
-        gameObject.name = this.weapons[index].name + this.bullets.Count.ToString("0000");
+        bullet.name = this.weapons[index].name + this.bullets.Count.ToString("0000");
     }
 
     public void DestroyBullets()
