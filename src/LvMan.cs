@@ -389,7 +389,7 @@ public class LvMan : MonoBehaviour {
     void resetDestruct()
     {
         confirmDestruct = false;
-        selfDestructImg.color = new Color(1, 1, 1, 1);
+        selfDestructImg.color = Color.white;
     }
 
     public void StartGame()

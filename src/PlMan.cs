@@ -269,11 +269,11 @@ public class PlMan : MonoBehaviour {
 				// Below 50% the bar turns orange; if it is still below 25% a second later it turns
 				// red and the low-hull alarm plays.
 				if(HullPercent<25){
-					hullHolderImg.color = hullBtnImage.color = new Color (1, 0, 0);
+					hullHolderImg.color = hullBtnImage.color = Color.red;
 					playSound.NewSound(lowHullSound);
 				}
 			} else {
-				hullHolderImg.color = hullBtnImage.color = new Color (1, 1, 1);
+				hullHolderImg.color = hullBtnImage.color = Color.white;
 				yield return new WaitForSeconds (1);
 			}
 		}
@@ -292,10 +292,10 @@ public class PlMan : MonoBehaviour {
 				yield return new WaitForSeconds (1);
 				if(EnergyPercent<25){
 					playSound.NewSound(lowEnergySound);
-					energyHolderImg.color = energyBtnImage.color = new Color (1, 0, 0);
+					energyHolderImg.color = energyBtnImage.color = Color.red;
 				}
 			} else {
-				energyHolderImg.color = energyBtnImage.color = new Color (1, 1, 1);
+				energyHolderImg.color = energyBtnImage.color = Color.white;
 				yield return new WaitForSeconds (1);
 			}
 		}
@@ -307,9 +307,9 @@ public class PlMan : MonoBehaviour {
 	public void StopDangerCoroutes(){
 		// These string-started coroutines can only be stopped by their names.
 		StopCoroutine ("CheckHullLevel");
-		hullHolderImg.color = new Color (1, 1, 1);
+		hullHolderImg.color = Color.white;
 		StopCoroutine ("CheckEnergyLevel");
-		energyHolderImg.color = new Color (1, 1, 1);
+		energyHolderImg.color = Color.white;
 	}
 
 	/// <summary>
